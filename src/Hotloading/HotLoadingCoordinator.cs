@@ -36,17 +36,7 @@ internal static class HotLoadingCoordinator
 
 		Cyneno.OtherLoaderPatchedExtras.API.DiscoverAndHotLoadModAssemblies();
 
-		foreach (OtherLoader.DirectLoadMod mod in OtherLoader.DirectLoadMods)
-		{
-			// Each list is comma-separated, and an empty string yields one empty entry.
-			MainLoader.BundleLoadDirectFromDirectory(mod.Path,
-			                                         mod.LoadFirst.Split(','),
-			                                         mod.LoadAny.Split(','),
-			                                         mod.LoadLast.Split(','));
-		}
-
-		// Reset queue so mods are direct loaded only once for some reason
-		OtherLoader.DirectLoadMods.Clear();
+		MainLoader.LoadDirectLoadMods();
 	}
 	/// <summary>
 	/// Runs once per hot load because it unsubscribes itself when progress reaches 1.
@@ -60,5 +50,9 @@ internal static class HotLoadingCoordinator
 
 		// Refresh UI
 		PluginConfig.RefreshItemSpawnerUI();
+
+		// Like the companion plug-in's calls, the reloader's are only reached where its mod runs.
+		if (Chainloader.PluginInfos.ContainsKey("ModularWorkshop"))
+			ModularWorkshopReloader.TryReloadDatabase();
 	}
 }

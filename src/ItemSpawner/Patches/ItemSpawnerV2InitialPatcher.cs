@@ -37,7 +37,7 @@ namespace OtherLoader.ItemSpawner.Patches
         [HarmonyPatch("Start")]
         private static void Start_Postfix_CreateCustomCategoriesButton(ItemSpawnerV2 __instance)
         {
-            ExceptionCatcher.Run(() =>
+            OtherLoader.ExceptionCatcher.Run(() =>
             {
                 var customCategoriesController = __instance.GetComponent<CustomCategoriesController>();
                 // The controller is added only after every step succeeds, so its presence marks a
