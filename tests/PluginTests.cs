@@ -150,6 +150,12 @@ public class PluginTests
 		PluginConfig.PreventSelectingModTagsFromHeldObject.Value = false;
 		Assert.False(panel.transform.Find("PreventSelectingModTagsFromHeldObject")!.GetComponent<Toggle>()!.isOn);
 		PluginConfig.PreventSelectingModTagsFromHeldObject.Value = true;
+
+		// A spawner without the back button, whose font the loading label borrows, still gets it.
+		ItemSpawnerV2 withoutBackButton = Game.OpenItemSpawner();
+		withoutBackButton.GO_SimpleTiles_BackButton = null!;
+		Frame.Run();
+		Assert.NotNull(withoutBackButton.transform.Find("Canvas/OtherLoaderUIContainer/BTN_OtherLoaderSettings"));
 	}
 
 	[Fact]

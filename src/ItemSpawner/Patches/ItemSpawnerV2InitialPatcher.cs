@@ -128,7 +128,7 @@ namespace OtherLoader.ItemSpawner.Patches
                 {
                     var bgContainerGameO = bgContainer.gameObject;
                     bgContainerGameO.transform.localScale = Vector3.one;
-                    button.transform.localPosition = Vector3.zero;
+                    bgContainerGameO.transform.localPosition = Vector3.zero;
                     var backingRectTransform = bgContainerGameO.GetComponent<RectTransform>();
                     if (backingRectTransform != null)
                     {
@@ -178,12 +178,13 @@ namespace OtherLoader.ItemSpawner.Patches
                 _loadingTextGameO.transform.localPosition = new Vector3(810, 565, 0);
                 _loadingTextGameO.transform.localRotation = Quaternion.identity;
                 
-                // The font is borrowed from the game's own UI so the label matches it.
-                var refText = __instance.GO_SimpleTiles_BackButton.GetComponentInChildren<Text>();
+                // The font is borrowed from the game's own UI so the label matches it. Without the
+                // back button or its text, the custom categories button's text lends it.
+                var refText = __instance.GO_SimpleTiles_BackButton != null ? __instance.GO_SimpleTiles_BackButton.GetComponentInChildren<Text>() : null;
                 
                 var loadingText = _loadingTextGameO.AddComponent<Text>();
                 loadingText.text = "";
-                loadingText.font = refText.font;
+                loadingText.font = refText != null ? refText.font : textComponent.font;
                 loadingText.fontSize = 60;
                 loadingText.alignment = TextAnchor.MiddleLeft;
                 loadingText.GetComponent<RectTransform>().sizeDelta = new Vector2(800, 100);
@@ -202,7 +203,7 @@ namespace OtherLoader.ItemSpawner.Patches
                 var settingsButtonRectTransform = settingsButtonGameO.GetComponent<RectTransform>();
                 if (settingsButtonRectTransform != null)
                 {
-                    settingsButtonRectTransform.sizeDelta = CustomCategoriesButtonDimensions;
+                    settingsButtonRectTransform.sizeDelta = SettingsButtonDimensions;
                 }
                 var settingsButtonBoxCollider = settingsButtonGameO.GetComponent<BoxCollider>();
                 if (settingsButtonBoxCollider != null)
