@@ -11,14 +11,14 @@ internal class IssueReportModalWindow : MonoBehaviour
 	/// Font and button sizes scale from a 1080-pixel-high reference, e.g. 2160 px gives a scale of
 	/// 2 and a font size of 40.
 	/// </summary>
-	private readonly float _scale = UnityEngine.Screen.height / 1080f;
+	private readonly float _scale = Screen.height / 1080f;
 	internal string Message = "";
 	private GUIStyle _windowStyle;
 
 	/// <summary>
 	/// This is sized once at creation, at 60% of the screen width and 90% of its height.
 	/// </summary>
-	private Rect _windowRect = new UnityEngine.Rect(0f, 0f, UnityEngine.Screen.width * 0.6f, UnityEngine.Screen.height * 0.9f);
+	private Rect _windowRect = new Rect(0f, 0f, Screen.width * 0.6f, Screen.height * 0.9f);
 	private GUIStyle _messageStyleBody;
 	private GUIStyle _buttonStyle;
 	private Vector2 _scrollPosition;

@@ -118,8 +118,8 @@ internal static class IssueReporter
 			warningTransform.sizeDelta = new Vector2(300, 300);
 
 			var warningShadow = _warningInSceneGameO.AddComponent<Outline>();
-			(warningShadow as Shadow).effectColor = Color.black;
-			(warningShadow as Shadow).effectDistance = new Vector2(1.1f, 1.1f);
+			warningShadow.effectColor = Color.black;
+			warningShadow.effectDistance = new Vector2(1.1f, 1.1f);
 		}
 		catch (System.Exception ex)
 		{
