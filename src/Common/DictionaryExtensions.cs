@@ -39,8 +39,7 @@ internal static class DictionaryExtensions
 	public static TValue? GetValueOrNull<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key)
 		where TValue : class
 	{
-		bool success = dictionary.TryGetValue(key, out TValue value);
-		return success ? value : null;
+		return dictionary.TryGetValue(key, out TValue value) ? value : null;
 	}
 	/// <summary>
 	/// Returns null only for a missing key; a stored default struct is still returned.
@@ -48,7 +47,6 @@ internal static class DictionaryExtensions
 	public static TValue? GetStructOrNull<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key)
 		where TValue : struct
 	{
-		bool success = dictionary.TryGetValue(key, out TValue value);
-		return success ? value : null;
+		return dictionary.TryGetValue(key, out TValue value) ? value : null;
 	}
 }

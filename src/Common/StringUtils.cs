@@ -25,8 +25,8 @@ internal static class StringUtils
 	/// </summary>
 	public static string RemoveFirstOccurenceOf(string input, string toRemove)
 	{
-		int num = input.IndexOf(toRemove, System.StringComparison.Ordinal);
-		return num < 0 ? input : input.Remove(num, toRemove.Length);
+		int index = input.IndexOf(toRemove, System.StringComparison.Ordinal);
+		return index < 0 ? input : input.Remove(index, toRemove.Length);
 	}
 
 	public static bool IsNullOrEmpty(this string? value) => string.IsNullOrEmpty(value);

@@ -49,11 +49,11 @@ internal static class FVRPhysicalObjectExtensions
 		List<FVRPhysicalObject> containedObjectsRecursively = physicalObj.GetContainedObjectsRecursively();
 		if (containedObjectsRecursively != null)
 		{
-			foreach (FVRPhysicalObject t in containedObjectsRecursively)
+			foreach (FVRPhysicalObject containedObject in containedObjectsRecursively)
 			{
-				if (t != null)
+				if (containedObject != null)
 				{
-					objects.Add(t);
+					objects.Add(containedObject);
 				}
 			}
 		}
